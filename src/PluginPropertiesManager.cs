@@ -145,8 +145,7 @@ namespace WELNEVEL.Framework.Rawe
 				});
 			}
 
-			var result = serializedConfiguration.SeralizeObjectToXML();
-			return result;
+			return serializedConfiguration.SeralizeObjectToXML();
 		}
 
 		protected void Deserialize(string data)
