@@ -123,8 +123,8 @@ namespace WELNEVEL.Framework.Rawe
 			{
 				using (var s = new FileStream(fileName, FileMode.Open))
 				{
-					// Decodes with the system ANSI code page, so a file written in another
-					// encoding can be misread.
+					// Decodes with Encoding.Default, which is UTF-8 on .NET, so a file written in
+					// another encoding can be misread.
 					var serializedData = Encoding.Default.GetString(s.ReadAllBytes());
 					Deserialize(serializedData);
 				}
